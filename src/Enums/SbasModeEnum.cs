@@ -1,0 +1,11 @@
+namespace GarriDor.Enums
+{
+    public enum SbasModeEnum
+    {
+        /// <summary>
+        /// Disabled is zero, so an unset value means off.
+        /// </summary>
+        Disabled,
+        Enabled,
+    }
+}
