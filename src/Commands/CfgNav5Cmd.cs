@@ -170,9 +170,9 @@ public class CfgNav5Cmd : UbloxCommand
 		cmd[start + 2] = (byte)DynamicModel;
 		cmd[start + 3] = (byte)FixMode;
 
-		// The cast truncates toward zero, for example 12.345 m becomes 1234. Values beyond the
-		// range of int do not fit.
-		int locationFixedAltitude = (int)(FixedAltitude * 100); //fixed altitude supplied in meters scaled by 0.01
+		// Rounded to the nearest centimetre, so a value read from the receiver goes back unchanged.
+		// Values beyond the range of int do not fit.
+		int locationFixedAltitude = (int)Math.Round(FixedAltitude * 100); //fixed altitude supplied in meters scaled by 0.01
 		BitConverter.GetBytes(locationFixedAltitude).CopyTo(cmd, start + 4);
 
 		// For example, 1.5 m^2 is sent as 15000.
@@ -190,9 +190,9 @@ public class CfgNav5Cmd : UbloxCommand
 		BitConverter.GetBytes(TimeAccuracyMask).CopyTo(cmd, start + 20);
 
 
-		// Only one byte is available, so the largest value that fits is 2.55 (sent as 255). Larger
-		// inputs wrap in the byte cast.
-		cmd[start + 22] = (byte)(StaticHoldThreshold * 100); //supplied in units of 0.01
+		// Rounded to the nearest hundredth, so 2.3 is sent as 230. Only one byte is available, so
+		// the largest value that fits is 2.55 (sent as 255). Larger inputs wrap in the byte cast.
+		cmd[start + 22] = (byte)Math.Round(StaticHoldThreshold * 100); //supplied in units of 0.01
 		cmd[start + 28] = 0x01; //utc standard identifier (determines how navigation solutions are converted to UTC)
 		//end rest of message
 
