@@ -59,7 +59,7 @@ namespace GarriDor.Tests
             Assert.Equal(SbasTrackingChannelsEnum.Two, receiver.MaxSbas);
             Assert.Equal(SbasScanModeEnum.EGNOS, receiver.SbasScanMode);
             Assert.Equal(new byte[] { 0xB5, 0x62, 0x06, 0x24, 0, 0, 0x2A, 0x84 }, Port.Written(0x24)[0]);
-            Assert.Equal(4, Port.Written(0x16)[0][4] + 4);
+            Assert.Single(Port.Written(0x16));
         }
 
         [Fact]
