@@ -58,15 +58,14 @@ public class BasicDebugDeviceLogger : IDeviceLogger
 	}
 
 	/// <summary>
-	/// The built string is discarded by every caller. A null element in messageParameters throws
-	/// NullReferenceException.
+	/// The built string is discarded by every caller. A null element adds an empty entry.
 	/// </summary>
 	string MessageParametersToString(params object[] messageParameters)
 	{
 		var dsb=new StringBuilder();
 		foreach (var message in messageParameters)
 		{
-			dsb.Append("," + message.ToString());
+			dsb.Append("," + message);
 		}
 		return dsb.ToString();
 	}

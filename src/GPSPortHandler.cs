@@ -259,7 +259,7 @@ namespace GarriDor
         /// </summary>
         private void ReadSerialPortByByteThread()
         {
-            // Defaults to a requested stop; it is replaced only when an exception ends the loop.
+            // Defaults to a requested stop; it is replaced only when a read fails without one.
             ReadPortStopReason stopReason     = ReadPortStopReason.RequestStopEventTriggered;
             Exception    stopReasonException = null;
 
@@ -321,8 +321,13 @@ namespace GarriDor
             catch (Exception ex)
             {
                 _logger.Error(ex.Message, ex);
-                stopReason = ReadPortStopReason.SerialPortReadFailed;
-                stopReasonException = ex;
+                // Closing the port in Disable ends a blocked Read with an exception; that is a
+                // requested stop, not a read failure.
+                if (!_stopListening)
+                {
+                    stopReason = ReadPortStopReason.SerialPortReadFailed;
+                    stopReasonException = ex;
+                }
             }
 
             // Cleared before ReadPortStopped is raised, so handlers see the handler as no longer

@@ -128,6 +128,10 @@ namespace GarriDor
                     _logger.Fatal(message, error);
                     throw new RetrieveDeviceSettingsException(message);
                 }   
+                finally
+                {
+                    utilityKey.Close();
+                }
             }
             return staticHoldIntValue;
         }
@@ -179,6 +183,10 @@ namespace GarriDor
                     var message = Properties.Resources.ResourceManager.GetString("ErrorRetrieveJuniperRegistryKey");
                     _logger.Fatal(message, error);
                     throw new RetrieveDeviceSettingsException(message);
+                }
+                finally
+                {
+                    key.Close();
                 }
                 if (calwgps != -1)
                 {

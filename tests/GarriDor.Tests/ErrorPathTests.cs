@@ -36,7 +36,12 @@ namespace GarriDor.Tests
         [Fact]
         public void PortThatIsClosedOrWillNotOpenIsReported()
         {
+            var stopped = new List<ReadPortStoppedEventArgs>();
+            Program.GPSPortHandler.ReadPortStopped += (sender, e) => stopped.Add(e);
             Program.GPSPortHandler.Disable();
+            System.Threading.Thread.Sleep(200);
+            Assert.Equal(ReadPortStopReason.RequestStopEventTriggered, Assert.Single(stopped).Reason);
+            Assert.Null(stopped[0].InnerException);
             Assert.Throws<GPSWritePortException>(() => Program.GPSPortHandler.WriteCommand(new byte[] { 1 }, 1));
             Assert.Null(Program.UbloxIGPSDeviceReceiver.RetrieveCfgNav5Data());
 
@@ -78,6 +83,12 @@ namespace GarriDor.Tests
             frames = FeedFrameReader(new byte[] { 0xB5, 0x62, 0x62 }, new byte[] { 0xB5, 0xB5 }, frame);
             Assert.Single(frames);
             Assert.Equal(0x16, frames[0][3]);
+        }
+
+        [Fact]
+        public void LoggerTakesANullParameter()
+        {
+            Program.Logger.InfoFormatted("{0}", (object)null);
         }
 
         [Fact]

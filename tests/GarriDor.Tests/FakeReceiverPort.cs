@@ -37,7 +37,11 @@ namespace GarriDor.Tests
 
         public void Close()
         {
-            IsOpen = false;
+            lock (_lock)
+            {
+                IsOpen = false;
+                Monitor.PulseAll(_lock);
+            }
         }
 
         public void WriteLine(string text)
@@ -80,6 +84,11 @@ namespace GarriDor.Tests
                 if (_toHost.Count == 0)
                 {
                     Monitor.Wait(_lock, 20);
+                }
+                // As a real port does, a read blocked when the port closes ends with an exception.
+                if (!IsOpen)
+                {
+                    throw new System.IO.IOException("The port is closed.");
                 }
                 if (_toHost.Count == 0)
                 {
