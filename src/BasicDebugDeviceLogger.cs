@@ -62,12 +62,12 @@ public class BasicDebugDeviceLogger : IDeviceLogger
 	/// </summary>
 	string MessageParametersToString(params object[] messageParameters)
 	{
-		var dsb=new StringBuilder();
+		var builder=new StringBuilder();
 		foreach (var message in messageParameters)
 		{
-			dsb.Append("," + message);
+			builder.Append("," + message);
 		}
-		return dsb.ToString();
+		return builder.ToString();
 	}
 
 	public void Error(object message)

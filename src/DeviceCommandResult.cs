@@ -18,7 +18,7 @@ namespace GarriDor
         {
             get
             {
-                WaitHandle _result;
+                WaitHandle result;
 
                 lock (Locker)
                 {
@@ -29,11 +29,11 @@ namespace GarriDor
 
                     // The handle is created lazily and starts signalled if the command already
                     // finished, so a caller that asks after completion does not wait forever.
-                    _result = _waitHandle = (_waitHandle == null) ? new ManualResetEvent(IsComplete)
+                    result = _waitHandle = (_waitHandle == null) ? new ManualResetEvent(IsComplete)
                                                                  : _waitHandle;
                 }
 
-                return _result;
+                return result;
             }
         }
 
@@ -79,14 +79,14 @@ namespace GarriDor
         {
             get
             {
-                bool _result;
+                bool result;
 
                 lock (Locker)
                 {
-                    _result = _isComplete;
+                    result = _isComplete;
                 }
 
-                return _result;
+                return result;
             }
 
             private set

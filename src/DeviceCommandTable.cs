@@ -108,12 +108,12 @@ namespace GarriDor
 					List<KeyValuePair<DeviceCommandResult, DeviceCommandCallback>> values = _results[command];
 					// Returns a copy, so the caller can iterate without holding the lock. An
 					// unknown id gives an empty collection.
-					var tmp = new Collection<DeviceCommandResult>();
+					var results = new Collection<DeviceCommandResult>();
 					foreach (var pair in values)
 					{
-						tmp.Add(pair.Key);
+						results.Add(pair.Key);
 					}
-					return tmp;
+					return results;
 				}
 				return new Collection<DeviceCommandResult>();
 			}
@@ -157,16 +157,16 @@ namespace GarriDor
 			{
 				// True only when this id had no pending entry yet. A duplicate registration
 				// appends to the list and returns false.
-				bool resetRequired = false;
+				bool firstRegistration = false;
 				if (!_results.ContainsKey (command))
 				{
 					_results.Add (command, new List<KeyValuePair<DeviceCommandResult, DeviceCommandCallback>>());
-					resetRequired = true;
+					firstRegistration = true;
 				}
 
 				_results[command].Add (new KeyValuePair<DeviceCommandResult, DeviceCommandCallback> (result, callback));
 
-				return resetRequired;
+				return firstRegistration;
 			}
 		}
 

@@ -197,7 +197,7 @@ namespace GarriDor
         private void EnableSerialPort()
         {
             LogSerialPortSettings();
-            string exception = "An error occurred enabling device. Check settings and try again.\n";
+            string messagePrefix = "An error occurred enabling device. Check settings and try again.\n";
 
             try
             {
@@ -206,27 +206,27 @@ namespace GarriDor
             catch (InvalidOperationException ex)
             {
                 _logger.Error(ex.Message);
-                throw new GPSEnablePortException(exception + "The specified port is open.", ex);
+                throw new GPSEnablePortException(messagePrefix + "The specified port is open.", ex);
             }
             catch (ArgumentOutOfRangeException ex)
             {
                 _logger.Error(ex.Message);
-                throw new GPSEnablePortException(exception + "A port option specified is out of range.", ex);
+                throw new GPSEnablePortException(messagePrefix + "A port option specified is out of range.", ex);
             }
             catch (ArgumentException ex)
             {
                 _logger.Error(ex.Message);
-                throw new GPSEnablePortException(exception + "The port name does not contain 'COM' or file type is not supported.", ex);
+                throw new GPSEnablePortException(messagePrefix + "The port name does not contain 'COM' or file type is not supported.", ex);
             }
             catch (IOException ex)
             {
                 _logger.Error(ex.Message);
-                throw new GPSEnablePortException(exception + "The port is in an invalid state or an attempt to set the state or port failed.", ex);
+                throw new GPSEnablePortException(messagePrefix + "The port is in an invalid state or an attempt to set the state or port failed.", ex);
             }
             catch (UnauthorizedAccessException ex)
             {
                 _logger.Error(ex.Message);
-                throw new GPSEnablePortException(exception + "Unable to access port. Either the port is in use or is not present.", ex);
+                throw new GPSEnablePortException(messagePrefix + "Unable to access port. Either the port is in use or is not present.", ex);
             }
         }
 
@@ -285,9 +285,9 @@ namespace GarriDor
                 {
                     // Reads a single byte per call so each byte reaches the validator as soon as
                     // it arrives.
-                    int byteToRead = _serialPort.Read(tempByte, 0, 1);
+                    int bytesRead = _serialPort.Read(tempByte, 0, 1);
 
-                    if ( byteToRead == 1 )
+                    if ( bytesRead == 1 )
                     {
                         // Bytes are logged in blocks of 16 as ASCII. Binary frame bytes outside
                         // the ASCII range show up as '?', and a partial block left at stop is

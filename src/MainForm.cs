@@ -16,11 +16,11 @@ namespace GarriDor
 		/// Application constructor
 		///</summary>
 		public MainForm(GarriDor.interfaces.IDeviceLogger logger,
-						GarriDor.interfaces.IGPSDeviceReceiver igpsDeviceReceiver,
+						GarriDor.interfaces.IGPSDeviceReceiver gpsReceiver,
 						GarriDor.interfaces.IDeviceSettings mesaSettings)
 		{
 			_logger = logger;
-			_gpsReceiver = igpsDeviceReceiver;
+			_gpsReceiver = gpsReceiver;
 			_mesaSettings = mesaSettings;
 			//
 			// The InitializeComponent() call is required for Windows Forms designer support.
@@ -35,7 +35,7 @@ namespace GarriDor
 
 		private void MainForm_Load(object sender, System.EventArgs e)
 		{
-			InitializedDynamicModelCombo();
+			InitializeDynamicModelCombo();
 			InitializeSbasPrnCodesCombo();
 			StaticHoldThresholdCtrl.Text = _gpsReceiver.StaticHoldThreshold.ToString(System.Globalization.CultureInfo.CurrentUICulture);;
 		}
@@ -91,7 +91,7 @@ namespace GarriDor
 			SbasSearchChannelsSelector.Value = (int)_gpsReceiver.MaxSbas;
 		}
 
-		private void InitializedDynamicModelCombo()
+		private void InitializeDynamicModelCombo()
 		{
 			DynamicModelCmbo.Items.Add("Portable");
 			DynamicModelCmbo.Items.Add("Stationary");

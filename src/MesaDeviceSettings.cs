@@ -103,7 +103,7 @@ namespace GarriDor
             // -1 is returned when the subkey does not exist. A missing value name gives null, and
             // the cast throws, as does a non-integer value. Both become
             // RetrieveDeviceSettingsException.
-            int staticHoldIntValue = -1;
+            int value = -1;
             RegistryKey utilityKey = null;
             try
             {
@@ -120,7 +120,7 @@ namespace GarriDor
             {
                 try
                 {
-                    staticHoldIntValue = (int)utilityKey.GetValue(key);
+                    value = (int)utilityKey.GetValue(key);
                 }
                 catch (Exception error)
                 {
@@ -133,7 +133,7 @@ namespace GarriDor
                     utilityKey.Close();
                 }
             }
-            return staticHoldIntValue;
+            return value;
         }
 
         private double RetrieveStaticHold()
@@ -173,10 +173,10 @@ namespace GarriDor
             }
             if (key != null)
             {
-                int calwgps = -1;
+                int configGps = -1;
                 try
                 {
-                    calwgps = (int)key.GetValue("ConfigGPS");
+                    configGps = (int)key.GetValue("ConfigGPS");
                 }
                 catch (Exception error)
                 {
@@ -188,9 +188,9 @@ namespace GarriDor
                 {
                     key.Close();
                 }
-                if (calwgps != -1)
+                if (configGps != -1)
                 {
-                    switch (calwgps)
+                    switch (configGps)
                     {
                         case 1:
                             gpsDeviceBaudRate = BaudRate.Baud9600;

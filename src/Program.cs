@@ -36,7 +36,7 @@ namespace GarriDor
         public static interfaces.IDeviceLogger Logger;
         public static interfaces.ISerialPort SerialPort;
         public static interfaces.IDeviceSettings MesaSettings;
-        public static interfaces.IGPSDeviceReceiver UbloxIGPSDeviceReceiver;
+        public static interfaces.IGPSDeviceReceiver GPSReceiver;
 
         [DllImport("coredll.dll", CharSet = CharSet.Auto, SetLastError = true)]
         public static extern IntPtr CreateEvent(IntPtr lpEventAttributes,
@@ -87,10 +87,10 @@ namespace GarriDor
             if (connectionInitialized == true)
             {
                 // valid Ublox Receiver provided
-                UbloxIGPSDeviceReceiver = new UbloxGPSReceiver(Logger, GPSPortHandler);
+                GPSReceiver = new UbloxGPSReceiver(Logger, GPSPortHandler);
                 // This is wired before GetCurrentGPSConfiguration sends its requests, so the
                 // replies reach the receiver's ValidateByte.
-                GPSPortHandler.ValidateByteDelegate = UbloxIGPSDeviceReceiver.ValidateByte;
+                GPSPortHandler.ValidateByteDelegate = GPSReceiver.ValidateByte;
                 // The values read here are what SetGPSConfigurationFromRegistry compares against,
                 // and what the form shows. A failed or timed-out read is only reported, and
                 // execution continues.
@@ -101,7 +101,7 @@ namespace GarriDor
             // through to cleanup and the program exits.
             if (interactive == true && connectionInitialized != false)
             {
-                Application.Run(new MainForm(Logger, UbloxIGPSDeviceReceiver,MesaSettings));
+                Application.Run(new MainForm(Logger, GPSReceiver,MesaSettings));
 
             }
             else if (interactive == false)
@@ -137,54 +137,54 @@ namespace GarriDor
 
             var staticHold =  MesaSettings.UbloxUtilityStaticHold ;
 
-            var currentStaticHold = UbloxIGPSDeviceReceiver.StaticHoldThreshold;
+            var currentStaticHold = GPSReceiver.StaticHoldThreshold;
 
             // The registry keeps hundredths (the value is stored ×100), so a difference below 0.01
             // is only rounding and triggers no write.
             if (Math.Abs(staticHold - currentStaticHold) > 0.01)
             {
     
-                    UbloxIGPSDeviceReceiver.StaticHoldThreshold = staticHold;
+                    GPSReceiver.StaticHoldThreshold = staticHold;
             }
 
             #endregion
             #region b) DynamicMode data
 
             var registryValue = MesaSettings.UbloxUtilityDynamicMode;
-            var currentDynamicModel = (int)UbloxIGPSDeviceReceiver.DynamicModel;
+            var currentDynamicModel = (int)GPSReceiver.DynamicModel;
             if (registryValue != currentDynamicModel)
             {
-                    UbloxIGPSDeviceReceiver.DynamicModel = (DynamicModelEnum)registryValue;
+                    GPSReceiver.DynamicModel = (DynamicModelEnum)registryValue;
             }
 
             #endregion
             #region c) Sbas data
 
             registryValue = MesaSettings.UbloxUtilitySBASMode;
-            var currentSbasMode = (int)UbloxIGPSDeviceReceiver.SbasMode;
+            var currentSbasMode = (int)GPSReceiver.SbasMode;
             if (registryValue != currentSbasMode)
             {
-                    UbloxIGPSDeviceReceiver.SbasMode = (SbasModeEnum)registryValue;
+                    GPSReceiver.SbasMode = (SbasModeEnum)registryValue;
             }
 
             #endregion
             #region d) SbasScanMode data
 
             registryValue = MesaSettings.UbloxUtilitySbasScanMode;
-            var currentScanMode = (int)UbloxIGPSDeviceReceiver.SbasScanMode;
+            var currentScanMode = (int)GPSReceiver.SbasScanMode;
             if (registryValue != currentScanMode)
             {
-                    UbloxIGPSDeviceReceiver.SbasScanMode = (SbasScanModeEnum)registryValue;
+                    GPSReceiver.SbasScanMode = (SbasScanModeEnum)registryValue;
             }
 
             #endregion
             #region e) MaxSbas data
 
             registryValue = MesaSettings.UbloxUtilitySbasMaxSbas;
-            var currentMaxSbas = (int)UbloxIGPSDeviceReceiver.MaxSbas;
+            var currentMaxSbas = (int)GPSReceiver.MaxSbas;
             if (registryValue != currentMaxSbas)
             {
-                    UbloxIGPSDeviceReceiver.MaxSbas = (SbasTrackingChannelsEnum)registryValue;
+                    GPSReceiver.MaxSbas = (SbasTrackingChannelsEnum)registryValue;
             }
 
             #endregion
@@ -195,15 +195,15 @@ namespace GarriDor
             // absent, clears it.
             if (registryValue == 1)
             {
-                UbloxIGPSDeviceReceiver.SbasUsage |= SbasUsageEnum.RangingSource;
+                GPSReceiver.SbasUsage |= SbasUsageEnum.RangingSource;
             }
             else
             {
                 // The bit is tested first because XOR on an unset bit would set it. With the test,
                 // the XOR only ever clears.
-                if ((UbloxIGPSDeviceReceiver.SbasUsage & SbasUsageEnum.RangingSource) == SbasUsageEnum.RangingSource)
+                if ((GPSReceiver.SbasUsage & SbasUsageEnum.RangingSource) == SbasUsageEnum.RangingSource)
                 {
-                    UbloxIGPSDeviceReceiver.SbasUsage = UbloxIGPSDeviceReceiver.SbasUsage ^ SbasUsageEnum.RangingSource;
+                    GPSReceiver.SbasUsage = GPSReceiver.SbasUsage ^ SbasUsageEnum.RangingSource;
                 }
             }
             #endregion
@@ -212,13 +212,13 @@ namespace GarriDor
 
             if (registryValue == 1)
             {
-                UbloxIGPSDeviceReceiver.SbasUsage |= SbasUsageEnum.DifferentialCorrection;
+                GPSReceiver.SbasUsage |= SbasUsageEnum.DifferentialCorrection;
             }
             else
             {
-                if ((UbloxIGPSDeviceReceiver.SbasUsage & SbasUsageEnum.DifferentialCorrection) == SbasUsageEnum.DifferentialCorrection)
+                if ((GPSReceiver.SbasUsage & SbasUsageEnum.DifferentialCorrection) == SbasUsageEnum.DifferentialCorrection)
                 {
-                    UbloxIGPSDeviceReceiver.SbasUsage = UbloxIGPSDeviceReceiver.SbasUsage ^ SbasUsageEnum.DifferentialCorrection;
+                    GPSReceiver.SbasUsage = GPSReceiver.SbasUsage ^ SbasUsageEnum.DifferentialCorrection;
                 }
             }
             #endregion
@@ -227,13 +227,13 @@ namespace GarriDor
 
             if (registryValue == 1)
             {
-                UbloxIGPSDeviceReceiver.SbasUsage |= SbasUsageEnum.IntegrityInfo;
+                GPSReceiver.SbasUsage |= SbasUsageEnum.IntegrityInfo;
             }
             else
             {
-                if ((UbloxIGPSDeviceReceiver.SbasUsage & SbasUsageEnum.IntegrityInfo) == SbasUsageEnum.IntegrityInfo)
+                if ((GPSReceiver.SbasUsage & SbasUsageEnum.IntegrityInfo) == SbasUsageEnum.IntegrityInfo)
                 {
-                    UbloxIGPSDeviceReceiver.SbasUsage = UbloxIGPSDeviceReceiver.SbasUsage ^ SbasUsageEnum.IntegrityInfo;
+                    GPSReceiver.SbasUsage = GPSReceiver.SbasUsage ^ SbasUsageEnum.IntegrityInfo;
                 }
             }
             #endregion
@@ -242,14 +242,14 @@ namespace GarriDor
 
             // Each wait lasts at most 1 s and its result is ignored. The next command is sent
             // either way.
-            var retrievalResult = UbloxIGPSDeviceReceiver.PushCfgNav5Data();
+            var retrievalResult = GPSReceiver.PushCfgNav5Data();
             retrievalResult.CommandWaitHandle.WaitOne(1000, false);
 
-            retrievalResult = UbloxIGPSDeviceReceiver.PushCfgSbasData();
+            retrievalResult = GPSReceiver.PushCfgSbasData();
             retrievalResult.CommandWaitHandle.WaitOne(1000, false);
 
             
-            retrievalResult = UbloxIGPSDeviceReceiver.SaveConfiguration();
+            retrievalResult = GPSReceiver.SaveConfiguration();
             retrievalResult.CommandWaitHandle.WaitOne(1000, false);
             
 
@@ -265,7 +265,7 @@ namespace GarriDor
         {
             #region push / config data 
 
-            var retrievalResult = UbloxIGPSDeviceReceiver.RetrieveCfgNav5Data();
+            var retrievalResult = GPSReceiver.RetrieveCfgNav5Data();
             if (retrievalResult == null)
             {
                 var message = Properties.Resources.ResourceManager.GetString("UbloxRetrieveNavEngineSettingsError", CultureInfo.CurrentUICulture);
@@ -281,7 +281,7 @@ namespace GarriDor
                 }
             }
 
-            retrievalResult = UbloxIGPSDeviceReceiver.RetrieveCfgSbasData();
+            retrievalResult = GPSReceiver.RetrieveCfgSbasData();
             if (retrievalResult == null)
             {
                 var message = Properties.Resources.ResourceManager.GetString("UbloxRetrieveSbasSettingsError", CultureInfo.CurrentUICulture);
@@ -315,9 +315,9 @@ namespace GarriDor
                 // These values serve only the log line. Reading them here surfaces a
                 // RetrieveDeviceSettingsException before any port is opened.
                 double staticHold = MesaSettings.UbloxUtilityStaticHold;
-                int dy =  MesaSettings.UbloxUtilityDynamicMode;
+                int dynamicMode =  MesaSettings.UbloxUtilityDynamicMode;
                 int sbas = MesaSettings.UbloxUtilitySBASMode ;
-                Logger.Info(string.Format("RegistrySettings-StaticHold:{0},DYMode:{1},SBAS:{2}", staticHold, dy, sbas));
+                Logger.Info(string.Format("RegistrySettings-StaticHold:{0},DYMode:{1},SBAS:{2}", staticHold, dynamicMode, sbas));
             }
             catch (RetrieveDeviceSettingsException error)
             {
@@ -347,17 +347,16 @@ namespace GarriDor
             #region Enable port
 
             var attempts = 0;
-            var initialized = true;
-            // A true value here means the loop is still trying. Only GPSEnablePortException is
-            // retried; any other exception leaves Main.
-            while (initialized == true)
+            var enabling = true;
+            // Only GPSEnablePortException is retried; any other exception leaves Main.
+            while (enabling == true)
             {
                 try
                 {
                     GPSPortHandler.Enable();
                     // Pauses 2 s after a successful enable before the port is used.
                     System.Threading.Thread.Sleep(2000);
-                    initialized = false;
+                    enabling = false;
                 }
                 catch (GPSEnablePortException)
                 {

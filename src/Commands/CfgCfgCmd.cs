@@ -8,7 +8,7 @@ namespace GarriDor.Commands
         #region Private Members
         private const byte ClassId = 0x06;
         private const byte CmdId = 0x09;
-        private const int _retrieveCommandLength = 13;
+        private const int _payloadLength = 13;
         private byte[] _retrieveCommand = { UbxSyncByte1, UbxSyncByte2, ClassId, CmdId, 0x00, 0x04, 0x00, 0x00, 0x08, 0x00, 0x16, 0x34 };
         #endregion
 
@@ -69,45 +69,44 @@ namespace GarriDor.Commands
         {
             // The checksum covers class, ID, the two length bytes and the 13 payload bytes: 4 + 13
             // = 17, from index 2 up to index 18.
-            const int payloadLength = 17;
+            const int summedLength = 17;
             int startIndex = 2;
 
             byte ckA = 0;
             byte ckB = 0;
 
-            byte[] _result = new byte[StoreCommandLength];
-            _result[0] = UbxSyncByte1;
-            _result[1] = UbxSyncByte2;
-            _result[2] = CommandClass;
-            _result[3] = CommandMsgId;
-            // The constant of 13 is reused as the payload length; with the high byte at 0 this is
-            // the little-endian length field.
-            _result[4] = _retrieveCommandLength;
-            _result[5] = 0;
+            byte[] result = new byte[StoreCommandLength];
+            result[0] = UbxSyncByte1;
+            result[1] = UbxSyncByte2;
+            result[2] = CommandClass;
+            result[3] = CommandMsgId;
+            // With the high byte at 0 this is the little-endian length field.
+            result[4] = _payloadLength;
+            result[5] = 0;
 
-            int _offset = 6;
+            int offset = 6;
 
             ClearFlag = 0x00;
             // The three flag words sit at payload offsets 0, 4 and 8, each 4 bytes little-endian,
             // followed by the device mask byte at offset 12.
-            EndianAwareBitConverter.GetBytes(ClearFlag, Endianness.Little).CopyTo(_result, _offset);
+            EndianAwareBitConverter.GetBytes(ClearFlag, Endianness.Little).CopyTo(result, offset);
             
             // StoreFlag is not reset first, so bit 3 is ORed into whatever value the property
             // already holds; bits set earlier stay set on every later build.
             StoreFlag = ByteArrayExtensions.SetBit(StoreFlag, 3);
-            EndianAwareBitConverter.GetBytes(StoreFlag, Endianness.Little).CopyTo(_result, _offset + 4);
+            EndianAwareBitConverter.GetBytes(StoreFlag, Endianness.Little).CopyTo(result, offset + 4);
 
             LoadFlag = 0x00;
-            EndianAwareBitConverter.GetBytes(LoadFlag, Endianness.Little).CopyTo(_result, _offset + 8);
+            EndianAwareBitConverter.GetBytes(LoadFlag, Endianness.Little).CopyTo(result, offset + 8);
 
             // Offset 6 + 12 = 18 is the last payload byte, just before the checksum at 19 and 20.
-            _result[_offset + 12] = DeviceBatteryBackedRAM;
+            result[offset + 12] = DeviceBatteryBackedRAM;
 
-            CalculateCheckSum(_result, startIndex, payloadLength, out ckA, out ckB);
-            _result[19] = ckA;
-            _result[20] = ckB;
+            CalculateCheckSum(result, startIndex, summedLength, out ckA, out ckB);
+            result[19] = ckA;
+            result[20] = ckB;
             
-            return _result;
+            return result;
         }
 
         protected byte DeviceBatteryBackedRAM

@@ -67,10 +67,10 @@ namespace GarriDor.Commands
         /// </summary>
         /// <param name="buffer">The buffer containing the packet.</param>
         /// <param name="startIndex">The starting index of the packet</param>
-        /// <param name="payloadLength">The length of the full packet</param>
+        /// <param name="length">The number of bytes to sum</param>
         /// <param name="ckA">Holder for the first checksum byte</param>
         /// <param name="ckB">Holder for the second checksum byte</param>
-        public void CalculateCheckSum(byte[] buffer, int startIndex, int payloadLength, out byte ckA, out byte ckB)
+        public void CalculateCheckSum(byte[] buffer, int startIndex, int length, out byte ckA, out byte ckB)
         {
             // Byte arithmetic wraps modulo 256, which is what gives the two checksum bytes.
             byte sum1 = 0;
@@ -83,9 +83,9 @@ namespace GarriDor.Commands
 
             int arrayPos = startIndex;
 
-            // Every byte from startIndex to startIndex + payloadLength - 1 is summed; the caller
+            // Every byte from startIndex to startIndex + length - 1 is summed; the caller
             // must keep that range inside the buffer.
-            while (i < payloadLength)
+            while (i < length)
             {
                 sum1 += (byte)buffer[arrayPos];
                 // The second sum adds the running first sum, so byte order changes ckB. With bytes

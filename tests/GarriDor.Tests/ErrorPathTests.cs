@@ -21,7 +21,7 @@ namespace GarriDor.Tests
             Port.Nav5[4] = 29;
             Port.Nav5[22] = 29;
             RunProgramStep("GetCurrentGPSConfiguration");
-            var receiver = Program.UbloxIGPSDeviceReceiver;
+            var receiver = Program.GPSReceiver;
 
             receiver.PushCfgNav5Data();
             byte[] pushed = Port.Written(0x24)[1];
@@ -43,7 +43,7 @@ namespace GarriDor.Tests
             Assert.Equal(ReadPortStopReason.RequestStopEventTriggered, Assert.Single(stopped).Reason);
             Assert.Null(stopped[0].InnerException);
             Assert.Throws<GPSWritePortException>(() => Program.GPSPortHandler.WriteCommand(new byte[] { 1 }, 1));
-            Assert.Null(Program.UbloxIGPSDeviceReceiver.RetrieveCfgNav5Data());
+            Assert.Null(Program.GPSReceiver.RetrieveCfgNav5Data());
 
             var busy = new FakeReceiverPort { OpenFailure = new UnauthorizedAccessException("busy") };
             var handler = new GPSPortHandler(busy, Program.Logger);
@@ -98,7 +98,7 @@ namespace GarriDor.Tests
             Port.Send(FakeReceiverPort.Frame(0x06, 0x24, Port.Nav5));
             System.Threading.Thread.Sleep(300);
 
-            var receiver = Program.UbloxIGPSDeviceReceiver;
+            var receiver = Program.GPSReceiver;
             Assert.Equal(SbasModeEnum.Enabled, receiver.SbasMode);
             Assert.Equal(DynamicModelEnum.Portable, receiver.DynamicModel);
             Assert.True(Program.GPSPortHandler.IsListeningForData);

@@ -24,7 +24,7 @@ namespace GarriDor.Tests
         private MainForm ShowForm()
         {
             RunProgramStep("GetCurrentGPSConfiguration");
-            var form = new MainForm(Program.Logger, Program.UbloxIGPSDeviceReceiver, Program.MesaSettings);
+            var form = new MainForm(Program.Logger, Program.GPSReceiver, Program.MesaSettings);
             form.Show();
             return form;
         }
@@ -51,7 +51,7 @@ namespace GarriDor.Tests
         {
             RunProgramStep("GetCurrentGPSConfiguration");
 
-            var receiver = Program.UbloxIGPSDeviceReceiver;
+            var receiver = Program.GPSReceiver;
             Assert.Equal(DynamicModelEnum.Automotive, receiver.DynamicModel);
             Assert.Equal(1.2, receiver.StaticHoldThreshold, 6);
             Assert.Equal(SbasModeEnum.Enabled, receiver.SbasMode);
@@ -70,7 +70,7 @@ namespace GarriDor.Tests
                 Port.Nav5[2] = 5;
                 Port.Sbas[0] = 0;
 
-                var receiver = Program.UbloxIGPSDeviceReceiver;
+                var receiver = Program.GPSReceiver;
                 receiver.RetrieveCfgNav5Data().CommandWaitHandle.WaitOne(2000, false);
                 receiver.RetrieveCfgSbasData().CommandWaitHandle.WaitOne(2000, false);
 
@@ -93,7 +93,7 @@ namespace GarriDor.Tests
 
                 Call(form, "PushNav5Data");
                 Call(form, "PushSbasData");
-                Program.UbloxIGPSDeviceReceiver.SaveConfiguration();
+                Program.GPSReceiver.SaveConfiguration();
 
                 byte[] nav5 = Port.Written(0x24)[1];
                 Assert.Equal(3, nav5[8]);
@@ -174,7 +174,7 @@ namespace GarriDor.Tests
         [Fact]
         public void Job6_StopNmeaSendsAValidCfgRstFrame()
         {
-            Program.UbloxIGPSDeviceReceiver.StopNmea();
+            Program.GPSReceiver.StopNmea();
 
             byte[] frame = Port.Written(0x04)[0];
             int payloadLength = frame[4] | (frame[5] << 8);

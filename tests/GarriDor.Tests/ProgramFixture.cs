@@ -29,8 +29,8 @@ namespace GarriDor.Tests
             Program.SerialPort = Port;
             Program.GPSPortHandler = new GPSPortHandler(Port, Program.Logger);
             Program.GPSPortHandler.Enable();
-            Program.UbloxIGPSDeviceReceiver = new UbloxGPSReceiver(Program.Logger, Program.GPSPortHandler);
-            Program.GPSPortHandler.ValidateByteDelegate = Program.UbloxIGPSDeviceReceiver.ValidateByte;
+            Program.GPSReceiver = new UbloxGPSReceiver(Program.Logger, Program.GPSPortHandler);
+            Program.GPSPortHandler.ValidateByteDelegate = Program.GPSReceiver.ValidateByte;
         }
 
         internal static void RunProgramStep(string name)
