@@ -37,7 +37,7 @@ namespace GarriDor
 		{
 			InitializeDynamicModelCombo();
 			InitializeSbasPrnCodesCombo();
-			StaticHoldThresholdCtrl.Text = _gpsReceiver.StaticHoldThreshold.ToString(System.Globalization.CultureInfo.CurrentUICulture);;
+			StaticHoldThresholdCtrl.Text = _gpsReceiver.StaticHoldThreshold.ToString(System.Globalization.CultureInfo.CurrentUICulture);
 		}
 
 		private void InitializeSbasPrnCodesCombo()

@@ -77,8 +77,7 @@ namespace GarriDor
         {
             // Stored as hundredths with Math.Round's default to-even rounding: 0.254 becomes 25,
             // which reads back as 0.25. 0.125 becomes 12.5, which rounds to 12.
-            var staticHoldDouble = value * 100;
-            var staticHoldInt = (int)Math.Round(staticHoldDouble);
+            var staticHoldInt = (int)Math.Round(value * 100);
 
             SetUbloxUtilityValue("StaticHold", staticHoldInt);
         }

@@ -143,8 +143,7 @@ public class UbloxGPSReceiver : IGPSDeviceReceiver
 	public IDeviceCommandResult RetrieveCfgNav5Data()
 	{
 		_logger.Info("Sending CfgNav5 RetrieveCommand NOW!");
-		IDeviceCommandResult result = SendRetrieveCommand(CfgNav5Cmd);
-		return result;
+		return SendRetrieveCommand(CfgNav5Cmd);
 	}
 
 	/// <summary>
@@ -276,8 +275,7 @@ public class UbloxGPSReceiver : IGPSDeviceReceiver
 		// The two bytes are swapped so that BitConverter, reading little-endian, puts the class
 		// byte in the high half: 06 24 becomes 0x0624.
 		byte[] msgIdBytes = EndianAwareBitConverter.GetReversedChunk(data, 2, 2);
-		Int16 msgId = BitConverter.ToInt16(msgIdBytes, 0);
-		return msgId;
+		return BitConverter.ToInt16(msgIdBytes, 0);
 	}
 
 	/// <summary>
@@ -307,7 +305,7 @@ public class UbloxGPSReceiver : IGPSDeviceReceiver
 			// Byte-by-byte state machine: WaitingForData, then StartSyncByte1 (0xB5), then
 			// StartSyncByte2 (0x62), then ReceivingBinaryData once the length field is read. While
 			// a payload is being received, sync values are ordinary data.
-			if (((int)readState) == ((int)BinaryReadState.WaitingForData))
+			if (readState == BinaryReadState.WaitingForData)
 			{
 				readState = BinaryReadState.StartSyncByte1;
 				try
@@ -316,8 +314,7 @@ public class UbloxGPSReceiver : IGPSDeviceReceiver
 				}
 				catch (IndexOutOfRangeException)
 				{
-					String s = String.Format("Validate Byte:WaitingForData,byteBufferLength:{0},IndexOutOfRange,{1}", byteBufferLength, byteBufferSize);
-					_logger.Error(s);
+					_logger.Error(String.Format("Validate Byte:WaitingForData,byteBufferLength:{0},IndexOutOfRange,{1}", byteBufferLength, byteBufferSize));
 					byteBufferLength = 0;
 					headerLength = 0;
 					dataLength = 0;
@@ -339,8 +336,7 @@ public class UbloxGPSReceiver : IGPSDeviceReceiver
 				}
 				catch (IndexOutOfRangeException)
 				{
-					String s = String.Format("Validate Byte:ReceivingBinaryData1,byteBufferLength:{0},IndexOutOfRange,{1}", byteBufferLength, byteBufferSize);
-					_logger.Error(s);
+					_logger.Error(String.Format("Validate Byte:ReceivingBinaryData1,byteBufferLength:{0},IndexOutOfRange,{1}", byteBufferLength, byteBufferSize));
 					byteBufferLength = 0;
 					headerLength = 0;
 					dataLength = 0;
@@ -360,8 +356,7 @@ public class UbloxGPSReceiver : IGPSDeviceReceiver
 				}
 				catch (IndexOutOfRangeException)
 				{
-					String s = String.Format("Validate Byte:StartSyncByte2,byteBufferLength:{0},IndexOutOfRange,{1}", byteBufferLength, byteBufferSize);
-					_logger.Error(s);
+					_logger.Error(String.Format("Validate Byte:StartSyncByte2,byteBufferLength:{0},IndexOutOfRange,{1}", byteBufferLength, byteBufferSize));
 					// On overflow the sync pair is rebuilt at the start of the buffer, so the
 					// frame can continue.
 					byteBuffer[0] = 0xB5;
@@ -383,8 +378,7 @@ public class UbloxGPSReceiver : IGPSDeviceReceiver
 				}
 				catch (IndexOutOfRangeException)
 				{
-					String s = String.Format("Validate Byte:ReceivingBinaryData2,byteBufferLength:{0},IndexOutOfRange,{1}", byteBufferLength, byteBufferSize);
-					_logger.Error(s);
+					_logger.Error(String.Format("Validate Byte:ReceivingBinaryData2,byteBufferLength:{0},IndexOutOfRange,{1}", byteBufferLength, byteBufferSize));
 					byteBufferLength = 0;
 					headerLength = 0;
 					dataLength = 0;
@@ -408,8 +402,7 @@ public class UbloxGPSReceiver : IGPSDeviceReceiver
 			}
 			catch (IndexOutOfRangeException)
 			{
-				String s = String.Format("Validate Byte:ReceivingBinaryData4,byteBufferLength:{0},IndexOutOfRange,{1} header:{2} data:{3}", byteBufferLength, byteBufferSize, headerLength, dataLength);
-				_logger.Error(s);
+				_logger.Error(String.Format("Validate Byte:ReceivingBinaryData4,byteBufferLength:{0},IndexOutOfRange,{1} header:{2} data:{3}", byteBufferLength, byteBufferSize, headerLength, dataLength));
 				byteBufferLength = 0;
 				headerLength = 0;
 				dataLength = 0;

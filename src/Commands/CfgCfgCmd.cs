@@ -115,7 +115,7 @@ namespace GarriDor.Commands
             {
                 //BBR:             This mask selects BBR sections to act upon.
                 //                 1 = Battery backed RAM.
-                return (byte)1;
+                return 1;
             }
         }
 

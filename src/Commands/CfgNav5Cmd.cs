@@ -13,7 +13,6 @@ public class CfgNav5Cmd : UbloxCommand
 	private const byte CmdId = 0x24;
 	private byte[] _retrieveCommandRequest;
 	private const int _retrieveCommandLength = 8;
-	private int _storeCommandLength;
 
 	public CfgNav5Cmd()
 	{
@@ -293,15 +292,15 @@ public class CfgNav5Cmd : UbloxCommand
 			this.FixMode = (FixModeEnum)data[9];
 			// These are the inverse of the store scalings: 1234 becomes 12.34 m, and 25 becomes
 			// 2.5.
-			this.FixedAltitude = (Int32)EndianAwareBitConverter.ToInt32(data, 10, Endianness.Little) * 1e-2;
+			this.FixedAltitude = EndianAwareBitConverter.ToInt32(data, 10, Endianness.Little) * 1e-2;
 			this.FixedAltitudeVariance = EndianAwareBitConverter.ToUInt32(data, 14, Endianness.Little) * 1e-4;
 			this.MinimumElevation = (sbyte)data[18];
 			this.MaxDeadReckoningTime = data[19];
-			this.PdopMask = (UInt16)EndianAwareBitConverter.ToUInt16(data, 20, Endianness.Little) * 0.1;
-			this.TdopMask = (UInt16)EndianAwareBitConverter.ToUInt16(data, 22, Endianness.Little) * 0.1;
-			this.PositionAccuracyMask = (UInt16)EndianAwareBitConverter.ToUInt16(data, 24, Endianness.Little);
-			this.TimeAccuracyMask = (UInt16)EndianAwareBitConverter.ToUInt16(data, 26, Endianness.Little);
-			this.StaticHoldThreshold = (UInt16)data[28] * 0.01;
+			this.PdopMask = EndianAwareBitConverter.ToUInt16(data, 20, Endianness.Little) * 0.1;
+			this.TdopMask = EndianAwareBitConverter.ToUInt16(data, 22, Endianness.Little) * 0.1;
+			this.PositionAccuracyMask = EndianAwareBitConverter.ToUInt16(data, 24, Endianness.Little);
+			this.TimeAccuracyMask = EndianAwareBitConverter.ToUInt16(data, 26, Endianness.Little);
+			this.StaticHoldThreshold = data[28] * 0.01;
 
 			// Raised only after every field is assigned, so handlers see a consistent set of
 			// values.

@@ -8,8 +8,8 @@ namespace GarriDor.Commands
     /// <see cref="similar">https://wiki.u-blox.com/index.php/CFG_RST</see>
     public class CfgResetCmd : UbloxCommand
     {
-        private const byte ClassId               = (byte) 0x06;
-        private const byte CmdId                 = (byte) 0x04;
+        private const byte ClassId               = 0x06;
+        private const byte CmdId                 = 0x04;
         private const int  _retrieveCommandLength = 12;
         /// <summary>
         /// Fixed frame of 12 bytes: two sync bytes, class 0x06, id 0x04, a little-endian length of
@@ -40,7 +40,7 @@ namespace GarriDor.Commands
         public override int CommandID
         {
             // Equal to (ClassId << 8) + CmdId, so it must change if either constant changes.
-            get { return (int) 1540; }
+            get { return 1540; }
             // classID shifted 8 bits to 1536 + cmdID = 1540
         }
 

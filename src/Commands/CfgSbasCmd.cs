@@ -179,7 +179,7 @@ namespace GarriDor.Commands
         {
             // Only class and id are checked. data must hold at least 14 bytes, since indexes 6 to
             // 13 are read.
-            if ((data[2] == CommandClass) && (data[3] == (byte)CommandMsgId))
+            if ((data[2] == CommandClass) && (data[3] == CommandMsgId))
             {
                 #region Parse following CFG-SBAS data type
 

@@ -75,10 +75,6 @@ namespace GarriDor.Commands
             // Byte arithmetic wraps modulo 256, which is what gives the two checksum bytes.
             byte sum1 = 0;
             byte sum2 = 0;
-
-            // The uint totals repeat the sums without wrapping, but they never affect ckA or ckB.
-            uint test1 = 0;
-            uint test2 = 0;
             int i = 0;
 
             int arrayPos = startIndex;
@@ -87,12 +83,10 @@ namespace GarriDor.Commands
             // must keep that range inside the buffer.
             while (i < length)
             {
-                sum1 += (byte)buffer[arrayPos];
+                sum1 += buffer[arrayPos];
                 // The second sum adds the running first sum, so byte order changes ckB. With bytes
                 // 1, 2: ckA = 3, ckB = 1 + 3 = 4.
                 sum2 += sum1;
-                test1 += (byte)buffer[arrayPos];
-                test2 += test1;
 
                 i++;
                 arrayPos++;
