@@ -19,7 +19,7 @@ public class CfgNav5Cmd : UbloxCommand
 		// Fixed 8-byte poll frame: two sync bytes, class, id, zero payload length, and a
 		// precomputed two-byte checksum. Changing class or id here also means recomputing the last
 		// two bytes.
-		this._retrieveCommandRequest = new byte[] {UbxSyncByte1, UbxSyncByte2, 0x06, 0x24, 0x00, 0x00, 0x2A, 0x84};
+		this._retrieveCommandRequest = new byte[] {UbxSyncByte1, UbxSyncByte2, ClassId, CmdId, 0x00, 0x00, 0x2A, 0x84};
 		// Every Apply flag starts false, so a fresh instance asks for no parameter groups until
 		// the caller opts in.
 		ApplyDynamicModel = false;

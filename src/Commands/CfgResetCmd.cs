@@ -16,7 +16,7 @@ namespace GarriDor.Commands
         /// 4, four payload bytes and two checksum bytes. Changing the payload means recomputing the
         /// checksum.
         /// </summary>
-        private byte[]     _retrieveCommand       = { 0xB5, 0x62, 0x06, 0x04, 0x04, 0x00, 0x00, 0x00, 0x08, 0x00, 0x16, 0x74 }; 
+        private byte[]     _retrieveCommand       = { UbxSyncByte1, UbxSyncByte2, ClassId, CmdId, 0x04, 0x00, 0x00, 0x00, 0x08, 0x00, 0x16, 0x74 }; 
         #region Constructor
 
         public CfgResetCmd()

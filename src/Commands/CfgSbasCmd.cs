@@ -24,7 +24,7 @@ namespace GarriDor.Commands
         /// The length bytes are 0,0, an empty payload, and the trailing two bytes are the checksum.
         /// If any header byte changes, both checksum bytes must be recalculated.
         /// </summary>
-        private byte[] _retrieveCommandRequest = { UbxSyncByte1, UbxSyncByte2, 0x06, 0x16, 0x00, 0x00, 0x1C, 0x5A };
+        private byte[] _retrieveCommandRequest = { UbxSyncByte1, UbxSyncByte2, ClassId, CmdId, 0x00, 0x00, 0x1C, 0x5A };
 
         /// <summary>
         /// Initializes a new instance of the <see cref="CfgSbasCmd" /> class.
