@@ -263,7 +263,7 @@ namespace GarriDor
         /// </summary>
         private static void GetCurrentGPSConfiguration()
         {
-            #region push / config data 
+            #region retrieve / config data
 
             var retrievalResult = GPSReceiver.RetrieveCfgNav5Data();
             if (retrievalResult == null)

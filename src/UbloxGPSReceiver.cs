@@ -160,7 +160,6 @@ public class UbloxGPSReceiver : IGPSDeviceReceiver
 		return SendStoreCommand(CfgNav5Cmd);
 	}
 
-	#region "Obsolete Needs Work"
 	private DeviceCommandResult SendStoreCommand(UbloxCommand cmd)
 	{
 		DeviceCommandResult result=null;
@@ -214,8 +213,6 @@ public class UbloxGPSReceiver : IGPSDeviceReceiver
 		return SendRetrieveCommand(_cfgResetCmd);
 	}
 
-	#endregion
-
 	//CfgSBAS
 	//------
 	public IDeviceCommandResult RetrieveCfgSbasData()
@@ -229,12 +226,10 @@ public class UbloxGPSReceiver : IGPSDeviceReceiver
 		return SendStoreCommand(CfgSbasCmd);
 	}
 
-	#region Obsolete Not critical
 	public IDeviceCommandResult SaveConfiguration()
 	{
 		return SendStoreCommand(_cfgCfgCmd);
 	}
-	#endregion
 	#endregion
 	#region Private Methods
 
