@@ -234,10 +234,10 @@ public class UbloxGPSReceiver : IGPSDeviceReceiver
 	#region Private Methods
 
 	/// <summary>
-	/// Raises the parse received data event.
+	/// Handles the parse received data event for a complete frame.
 	/// </summary>
-	/// <param name="sender">Sender.</param>
-	/// <param name="e">E.</param>
+	/// <param name="sender">The port handler.</param>
+	/// <param name="e">The frame's bytes.</param>
 	private void OnParseReceivedData(object sender, ParseReceivedDataEventArgs e)
 	{
 		// The id is (class << 8) | msgId, so it can be matched directly against CommandID.

@@ -9,7 +9,6 @@ namespace GarriDor.Commands
         private const byte ClassId = 0x06;
         private const byte CmdId = 0x09;
         private const int _payloadLength = 13;
-        private byte[] _retrieveCommand = { UbxSyncByte1, UbxSyncByte2, ClassId, CmdId, 0x00, 0x04, 0x00, 0x00, 0x08, 0x00, 0x16, 0x34 };
         #endregion
 
         #region Public Properties
